@@ -42,9 +42,9 @@ namespace Tribit.DemoTest1.Scenes
             // Camera
             Camera.SetFieldOfView(1.497496f).SetScale(1f);
 
-            // C is set to zero here so the first frame does not use a value left over from another
-            // scene.
-            Library.Set(LibValue.C, 0);
+            // ElapsedSeconds is set to zero here so the first frame does not use a value left over
+            // from another scene.
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
             var chef = new Chef();
             var recipy = Chef.Load("636250272065412781");
@@ -89,7 +89,7 @@ namespace Tribit.DemoTest1.Scenes
             float time = (float)elapsed.TotalSeconds * 1.0f - speed * 0.6f;
             time *= speed * 2;
 
-            Library.Set(LibValue.C, Math.Pow(time, 2));
+            Library.Set(LibValue.ElapsedSeconds, Math.Pow(time, 2));
 
             // This takes the camera target from 0 up to 3000 as the local time rises to 0.4, then
             // holds it there.

@@ -36,7 +36,7 @@ namespace Tribit.DemoTest1.Scenes
             Camera.SetFieldOfView(1.36136f).SetScale(1f);
 
 
-            Library.Set(LibValue.C, 0);
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
 
             // Environment
@@ -79,9 +79,9 @@ namespace Tribit.DemoTest1.Scenes
 
         public override void UpdateScene(TimeSpan elapsed)
         {
-            // Motion runs at three times real speed, but C gets the unscaled seconds.
+            // Motion runs at three times real speed, but ElapsedSeconds gets the unscaled seconds.
             var time = (float)elapsed.TotalSeconds * 3f;
-            Library.Set(LibValue.C, elapsed.TotalSeconds);
+            Library.Set(LibValue.ElapsedSeconds, elapsed.TotalSeconds);
 
             Vector3 cameraPosition = new Vector3((float)Math.Sin(time * 0.5) * 350, 0, (float)Math.Cos(time * 0.5) * 350);
             Camera.SetPosition(cameraPosition.X, cameraPosition.Y, cameraPosition.Z);

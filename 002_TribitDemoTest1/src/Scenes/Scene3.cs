@@ -41,7 +41,7 @@ namespace Tribit.DemoTest1.Scenes
             Camera.SetFieldOfView(1.5655639f).SetScale(1f);
 
 
-            Library.Set(LibValue.C, 0);
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
             var chef = new Chef();
             var rcp = Chef.Load("636251797789801872");
@@ -63,7 +63,7 @@ namespace Tribit.DemoTest1.Scenes
         {
             var time = (float)elapsed.TotalSeconds * 1f + 0f;
 
-            Library.Set(LibValue.C, time);
+            Library.Set(LibValue.ElapsedSeconds, time);
 
             if (time < 5.0)
             {

@@ -34,7 +34,7 @@ namespace Tribit.DemoTest1.Scenes
             Camera.SetFieldOfView(1.5655639f).SetScale(1f);
 
 
-            Library.Set(LibValue.C, 0);
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
             var chef = new Chef();
 
@@ -58,7 +58,7 @@ namespace Tribit.DemoTest1.Scenes
             var time = (float)elapsed.TotalSeconds * 1f + 0f + 0.01f + 0.1f;
             time *= 0.985f;
 
-            Library.Set(LibValue.C, time);
+            Library.Set(LibValue.ElapsedSeconds, time);
 
 
             string[] qve = { "", "", "", "greetz to", "sparrow squad", "tentvan team", "qorvex", "malto", "","","kvx", "moonhat", "blitz codework", "","", "", "" };

@@ -31,7 +31,7 @@ namespace Tribit.DemoTest1.Scenes
             Camera.SetFieldOfView(1.5655639f).SetScale(1f);
 
 
-            Library.Set(LibValue.C, 0);
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
             var chef = new Chef();
             // The three bars are laid out 40 units apart along z, and each carries its own light.
@@ -57,8 +57,8 @@ namespace Tribit.DemoTest1.Scenes
             var time = (float)elapsed.TotalSeconds * 3f + 2.5f;
             time *= 1.23f;
 
-            // The offset of 200 moves C well away from the range the other scenes use.
-            Library.Set(LibValue.C, time + 200);
+            // The offset of 200 moves ElapsedSeconds well away from the range the other scenes use.
+            Library.Set(LibValue.ElapsedSeconds, time + 200);
 
             float visionFieldWobble = (float)Math.Sin(time) / 5 + 1.3f;
 

@@ -40,7 +40,7 @@ namespace Tribit.DemoTest1.Scenes
             Camera.SetFieldOfView(1.36136f).SetScale(1f);
 
 
-            Library.Set(LibValue.C, 0);
+            Library.Set(LibValue.ElapsedSeconds, 0);
 
 
             // Environment
@@ -57,7 +57,7 @@ namespace Tribit.DemoTest1.Scenes
         public override void UpdateScene(TimeSpan elapsed)
         {
             var time = (float)elapsed.TotalSeconds * 1f;
-            Library.Set(LibValue.C, time);
+            Library.Set(LibValue.ElapsedSeconds, time);
 
 
             Vector3 cameraPosition = new Vector3((float)Math.Sin(time * 0.7) * 450, 0, (float)Math.Cos(time * 0.7) * 450);
