@@ -30,7 +30,7 @@ namespace Tribit.DemoTest1
 
 
             Console.SetWindowSize(width, height);
-            Console.SetBufferSize(width, height);
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT) Console.SetBufferSize(width, height);
             Console.CursorVisible = false;
 
             Scene[] scenes = new Scene[] { new Scene3(), new Scene1(), new Scene4(), new Scene6() };
@@ -113,10 +113,10 @@ namespace Tribit.DemoTest1
                         case ConsoleKey.S:
                             if (rootNode is Scene3 cscene4)
                             {
-                                Directory.CreateDirectory("test\\");
+                                Directory.CreateDirectory("test/");
                                 // The tick count makes each saved file name unique, and the recipe
                                 // is saved before it is replaced.
-                                File.WriteAllText($"test\\{DateTime.Now.Ticks}.rcp", cscene4.MuhRecipe.ToJson());
+                                File.WriteAllText($"test/{DateTime.Now.Ticks}.rcp", cscene4.MuhRecipe.ToJson());
 
                                 Recipe recipe = new Chef().DogIt();
                                 cscene4.MuhRecipe.R = recipe.R;

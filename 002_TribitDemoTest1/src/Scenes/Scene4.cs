@@ -66,7 +66,7 @@ namespace Tribit.DemoTest1.Scenes
             // 2.33 s beat.
             int indexeg = ((int)Math.Floor(elapsed.TotalSeconds / 2.333341121673584d));
 
-            snazzyShader.Text = qve[indexeg % qve.Length];
+            snazzyShader.Text = qve[(indexeg % qve.Length + qve.Length) % qve.Length];
 
             if (elapsed.TotalSeconds > 39.42f)
             {

@@ -73,11 +73,10 @@ namespace Tribit.DemoTest1.Scenes
             // Each line shows for 2.33 s and the list wraps around; the three empty entries leave
             // a pause before the text starts.
             string[] gogt = { "", "", "", "RensaTix", "greets you.", "coding:", "cyvalia", "tracking:", "dratelor", "thank", "you", "for watching" };
-            // A negative time would make this index negative, and the array lookup would then
-            // throw.
+            // A negative time makes this index negative; the lookup wraps it back into the array.
             int indexgal = ((int)Math.Floor(time / 2.3333411f));
 
-            snazzyShader.Text = gogt[indexgal % gogt.Length];
+            snazzyShader.Text = gogt[(indexgal % gogt.Length + gogt.Length) % gogt.Length];
 
             // The scale only starts to grow after about 3.16 s, where time squared passes 10.
             Camera.SetScale(1 + (float)Math.Max(0, Math.Pow(time, 2) - 10) * 0.05f);
