@@ -61,8 +61,8 @@ namespace Tribit.Tests
             }
         }
 
-        /// <summary>A 4x4x2 model: SIZE, a chunk the importer does not know, two voxels, and a palette of red then green.</summary>
-        static string WriteModel()
+        /// <summary>A 4x4x2 model: SIZE, a chunk the importer does not know, two voxels, and a palette of red then green unless left out.</summary>
+        static string WriteModel(bool withPalette = true)
         {
             var name = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             using (var writer = new BinaryWriter(File.Create(name + ".vox")))
@@ -82,7 +82,7 @@ namespace Tribit.Tests
                 chunk("XYZI", new byte[] { 2, 0, 0, 0, 0, 0, 0, 1, 3, 2, 1, 2 });
                 var palette = new byte[1024];
                 palette[0] = palette[3] = palette[5] = palette[7] = 255;
-                chunk("RGBA", palette);
+                if (withPalette) chunk("RGBA", palette);
             }
             return name;
         }
@@ -95,6 +95,11 @@ namespace Tribit.Tests
             File.Delete(name + ".vox");
             Assert.Equal(new[] { new Vector3(-2, 1, -2), new Vector3(1, 0, 0) }, voxels.Select(v => v.Position));
             Assert.Equal(new[] { Color.FromArgb(255, 255, 0, 0), Color.FromArgb(255, 0, 255, 0) }, voxels.Select(v => v.Color));
+
+            name = WriteModel(withPalette: false);
+            voxels = VoxelImporter.LoadModel(name).Children.Cast<Voxel>().ToList();
+            File.Delete(name + ".vox");
+            Assert.Equal(new[] { Color.FromArgb(255, 255, 255, 255), Color.FromArgb(255, 255, 255, 204) }, voxels.Select(v => v.Color));
         }
 
         [Fact]

@@ -59,6 +59,29 @@ namespace Tribit.World
         }
 
         /// <summary>
+        /// The format's palette for files without an RGBA chunk, in RGBA chunk order: a 6x6x6
+        /// colour cube from white to dark blue, then ramps of red, green, blue and grey.
+        /// </summary>
+        private static System.Drawing.Color[] DefaultPalette()
+        {
+            int[] cube = { 0xff, 0xcc, 0x99, 0x66, 0x33, 0x00 };
+            int[] ramp = { 0xee, 0xdd, 0xbb, 0xaa, 0x88, 0x77, 0x55, 0x44, 0x22, 0x11 };
+            var palette = new System.Drawing.Color[256];
+            for (int i = 0; i < 215; i++)
+            {
+                palette[i] = System.Drawing.Color.FromArgb(cube[i / 36], cube[i / 6 % 6], cube[i % 6]);
+            }
+            for (int i = 0; i < 10; i++)
+            {
+                palette[215 + i] = System.Drawing.Color.FromArgb(ramp[i], 0, 0);
+                palette[225 + i] = System.Drawing.Color.FromArgb(0, ramp[i], 0);
+                palette[235 + i] = System.Drawing.Color.FromArgb(0, 0, ramp[i]);
+                palette[245 + i] = System.Drawing.Color.FromArgb(ramp[i], ramp[i], ramp[i]);
+            }
+            return palette;
+        }
+
+        /// <summary>
         /// Parses chunk by chunk until the stream ends. Chunks other than SIZE, XYZI and RGBA are
         /// skipped by their size.
         /// </summary>
@@ -66,7 +89,7 @@ namespace Tribit.World
         {
             bool isDynamic = recipe != null;
             Tribit.World.Nodes.INode baseNode = new Tribit.World.Nodes.Node();
-            System.Drawing.Color[] palette = null;
+            System.Drawing.Color[] palette = DefaultPalette();
             MagicaVoxelData[] voxels = null;
             string fileMagic = new string(stream.ReadChars(4));
             // Skips the version field after the magic.
@@ -133,8 +156,8 @@ namespace Tribit.World
                     }
                     else
                     {
-                        // Palette indices start at 1, hence the -1. Needs an RGBA chunk before
-                        // this point, or palette is null.
+                        // Palette indices start at 1, hence the -1. Without an RGBA chunk the
+                        // format's default palette is used.
                         n = new Voxel() { Position = new Vector3(voxels[i].x, -voxels[i].z, voxels[i].y), Color = palette[voxels[i].color - 1] };
                     }
                     baseNode.AddChild(n);
