@@ -25,18 +25,16 @@ namespace Tribit.Tests
         }
 
         [Fact]
-        public void ChildFollowsItsParentsTranslationAndRotationOneUpdateLater()
+        public void ChildFollowsItsParentsTranslationAndRotationInTheSameUpdate()
         {
             var parent = new Node { Position = new Vector3(10, 0, 0), Rotation = new Vector3(0, 0, (float)Math.PI / 2) };
             var child = new Node { Position = new Vector3(1, 0, 0) };
             parent.AddChild(child);
-            Update(parent);
+            Update(parent, 1);
             // The child's own translation is in its matrix and applied to its Position again.
             AssertNear(new Vector3(10, 2, 0), child.WorldCalculatedPosition);
 
             parent.Position = new Vector3(20, 0, 0);
-            Update(parent, 1);
-            AssertNear(new Vector3(10, 2, 0), child.WorldCalculatedPosition);
             Update(parent, 1);
             AssertNear(new Vector3(20, 2, 0), child.WorldCalculatedPosition);
         }

@@ -51,13 +51,11 @@ namespace Tribit.World.Nodes
         /// </summary>
         public virtual void Update(Camera cam, System.TimeSpan elapsed)
         {
-            // Uses the Matrix from the previous Update, since UpdateMatrix runs only after this,
-            // so edits to Position or Rotation show one frame later.
+            UpdateMatrix();
             Matrix4x4 calculatedMatrix = Matrix * (Parent?.CalculatedMatrix ?? Matrix4x4.Identity);
             CalculatedMatrix = calculatedMatrix;
             WorldCalculatedPosition = VectorHelper.Transform(Position, calculatedMatrix);
             CameraCalculatedPosition = VectorHelper.Transform(WorldCalculatedPosition, cam.CameraAndPerspective);
-            UpdateMatrix();
             // Children update in parallel, so Update must not depend on sibling order or shared
             // mutable state.
             Parallel.ForEach(Children, c =>
