@@ -26,6 +26,7 @@ namespace Tribit.DemoTest1.Shaders
         }
 
         float fontSize;
+        Font font;
 
         float stringWidth;
         float stringHeight;
@@ -40,6 +41,7 @@ namespace Tribit.DemoTest1.Shaders
         {
             Text = text;
             this.fontSize = fontSize;
+            font = new Font("Consolas", fontSize, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel);
 
             this.stringHeight = fontSize * 1.1f;
             this.stringWidth = fontSize * 0.6f * text.Length;
@@ -63,16 +65,16 @@ namespace Tribit.DemoTest1.Shaders
             // Small values are set to zero so the text rests still between its sweeps.
             if (Math.Abs(modif) < 0.2) { modif = 0; }
             if (speed == 0){modif = 0;}
-            gfx.FillRectangle(new SolidBrush(frame.Background), 0, 0, frame.Width, frame.Height);
+            using (var background = new SolidBrush(frame.Background)) gfx.FillRectangle(background, 0, 0, frame.Width, frame.Height);
 
             // The top half, plus a one-pixel overlap, moves by +modif, while the bottom half moves
             // by -modif, which shears the text.
             gfx.SetClip(new Rectangle(0, 0, frame.Width, frame.Height / 2 + cutOffset));
-            gfx.DrawString(Text, new Font("Consolas", fontSize, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel), Brushes.Black, 0 + modif * 2 + xOffset, -11 + yOffset - 1);
-            gfx.DrawString(Text, new Font("Consolas", fontSize, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel), Brushes.White, 0 + modif + xOffset, -11 + yOffset);
+            gfx.DrawString(Text, font, Brushes.Black, 0 + modif * 2 + xOffset, -11 + yOffset - 1);
+            gfx.DrawString(Text, font, Brushes.White, 0 + modif + xOffset, -11 + yOffset);
             gfx.SetClip(new Rectangle(0, frame.Height / 2 + cutOffset, frame.Width, frame.Height));
-            gfx.DrawString(Text, new Font("Consolas", fontSize, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel), Brushes.Black, 0 + modif * 2 + xOffset, -11 + yOffset + 1 + 1);
-            gfx.DrawString(Text, new Font("Consolas", fontSize, FontStyle.Bold | FontStyle.Italic, GraphicsUnit.Pixel), Brushes.White, 0 - modif + xOffset, -11 + yOffset + 1);
+            gfx.DrawString(Text, font, Brushes.Black, 0 - modif * 2 + xOffset, -11 + yOffset + 1 + 1);
+            gfx.DrawString(Text, font, Brushes.White, 0 - modif + xOffset, -11 + yOffset + 1);
             gfx.ResetClip();
             gfx.Flush();
             return frame;
