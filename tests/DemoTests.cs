@@ -96,10 +96,9 @@ namespace Tribit.Tests
             Assert.True(scene.Finished);
         }
 
-        /// <summary>One tick as Program draws it, after a first tick that brings the node matrices up to date.</summary>
+        /// <summary>One tick as Program draws it.</summary>
         static Frame Render(Scene scene, TimeSpan time)
         {
-            scene.Update(scene.Camera, time);
             scene.Update(scene.Camera, time);
             var frame = new Frame(160, 60, scene.Background);
             Frame.BlitNode(frame, scene);

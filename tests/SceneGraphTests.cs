@@ -17,12 +17,7 @@ namespace Tribit.Tests
             return camera;
         }
 
-        static void Update(INode node, int times = 2)
-        {
-            var camera = NewCamera();
-            for (int i = 0; i < times; i++)
-                node.Update(camera, TimeSpan.Zero);
-        }
+        static void Update(INode node) => node.Update(NewCamera(), TimeSpan.Zero);
 
         [Fact]
         public void ChildFollowsItsParentsTranslationAndRotationInTheSameUpdate()
@@ -30,12 +25,12 @@ namespace Tribit.Tests
             var parent = new Node { Position = new Vector3(10, 0, 0), Rotation = new Vector3(0, 0, (float)Math.PI / 2) };
             var child = new Node { Position = new Vector3(1, 0, 0) };
             parent.AddChild(child);
-            Update(parent, 1);
+            Update(parent);
             // The child's own translation is in its matrix and applied to its Position again.
             AssertNear(new Vector3(10, 2, 0), child.WorldCalculatedPosition);
 
             parent.Position = new Vector3(20, 0, 0);
-            Update(parent, 1);
+            Update(parent);
             AssertNear(new Vector3(20, 2, 0), child.WorldCalculatedPosition);
         }
 
