@@ -19,10 +19,10 @@ namespace Tribit
             // The +1 keeps index / groupSize below groupCount, e.g. 10 items in 3 groups gives
             // size 4, so the indexes reach group 2 at most.
             int groupSize = (count / groupCount) + 1;
-            List<T>[] gruops = new List<T>[groupCount];
-            for(int i = 0; i < gruops.Length; i++)
+            List<T>[] groups = new List<T>[groupCount];
+            for(int i = 0; i < groups.Length; i++)
             {
-                gruops[i] = new List<T>();
+                groups[i] = new List<T>();
             }
             int index = 0;
             foreach(T item in originalList)
@@ -30,9 +30,9 @@ namespace Tribit
                 // Incremented before use, so the first group receives one item fewer than
                 // groupSize.
                 index++;
-                gruops[index / groupSize].Add(item);
+                groups[index / groupSize].Add(item);
             }
-            return gruops;
+            return groups;
         }
         public static T Clamp<T>(this T val, T min, T max) where T : IComparable<T>
         {

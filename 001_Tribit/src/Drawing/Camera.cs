@@ -7,7 +7,7 @@ namespace Tribit.Drawing
         float fieldOfView;
         float aspectRatio;
         float nearPlaneDistance;
-        float farPlanceDistance;
+        float farPlaneDistance;
         Vector3 cameraPosition;
         Vector3 cameraTarget;
         Vector3 cameraUpVector;
@@ -21,7 +21,7 @@ namespace Tribit.Drawing
             // Narrower than tall, likely to offset console cells being taller than wide.
             this.aspectRatio = 4/5f;            
             this.nearPlaneDistance = 0.001f;
-            this.farPlanceDistance = 1f;
+            this.farPlaneDistance = 1f;
 
             this.cameraPosition = new Vector3(0, 0, -10);
             this.cameraTarget = Vector3.Zero;
@@ -31,7 +31,7 @@ namespace Tribit.Drawing
 
         public void Update()
         {
-            var projection = Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlanceDistance);
+            var projection = Matrix4x4.CreatePerspectiveFieldOfView(fieldOfView, aspectRatio, nearPlaneDistance, farPlaneDistance);
             var view = Matrix4x4.CreateLookAt(cameraPosition, cameraTarget, cameraUpVector);
 
             // Z is squashed by 0.01 between view and projection, so depths up to 100 units fit

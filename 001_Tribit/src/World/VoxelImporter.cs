@@ -14,11 +14,11 @@ namespace Tribit.World
         public static Tribit.World.Nodes.INode LoadModel(string name)
         {
             var filename = $"{name}.vox";
-            var recpFile = $"{name}.rcp";
+            var recipeFile = $"{name}.rcp";
             Recipe recipe = null;
-            if (File.Exists(recpFile))
+            if (File.Exists(recipeFile))
             {
-                recipe = Chef.ParseJson(File.ReadAllText(recpFile));
+                recipe = Chef.ParseJson(File.ReadAllText(recipeFile));
             }
             using (FileStream f = File.OpenRead(filename))
             {

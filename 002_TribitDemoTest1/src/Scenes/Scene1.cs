@@ -47,7 +47,7 @@ namespace Tribit.DemoTest1.Scenes
             Library.Set(LibValue.ElapsedSeconds, 0);
 
             var chef = new Chef();
-            var recipy = Chef.Load("636250272065412781");
+            var recipe = Chef.Load("636250272065412781");
 
             // Environment
             floor1 = ObjectGenerator.Cube(30, 1, 30, color5);
@@ -69,7 +69,7 @@ namespace Tribit.DemoTest1.Scenes
             anchor.AddChild(sphere4);
 
             // This sphere sits at the anchor's centre; the others orbit around it.
-            sphere5 = ObjectGenerator.DynamicSphere(20, recipy);
+            sphere5 = ObjectGenerator.DynamicSphere(20, recipe);
             anchor.AddChild(sphere5);
             sphere5.Position = new Vector3(0, 0, 0);
 

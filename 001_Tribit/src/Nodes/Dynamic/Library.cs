@@ -41,7 +41,7 @@ namespace Tribit.Nodes.Dynamic
     /// </summary>
     class Reference
     {
-        double dummy;
+        double storedValue;
         readonly Func<double> getter;
         readonly Action<double> setter;
 
@@ -50,8 +50,8 @@ namespace Tribit.Nodes.Dynamic
         /// </summary>
         public Reference()
         {
-            getter = () => dummy;
-            setter = a => dummy = a;
+            getter = () => storedValue;
+            setter = a => storedValue = a;
         }
 
         /// <summary>

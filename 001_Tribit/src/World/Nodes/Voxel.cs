@@ -38,13 +38,13 @@ namespace Tribit.World.Nodes
 
             // Base light 20 plus each light's Power minus its distance; capped at 50, so the blend
             // amount is at most 50/55.
-            float lightLevle = 20;
+            float lightLevel = 20;
             foreach (Light light in lights)
             {
                 float l = (WorldCalculatedPosition - light.WorldCalculatedPosition).Length();
-                lightLevle += System.Math.Max(0, light.Power - l);
+                lightLevel += System.Math.Max(0, light.Power - l);
             }
-            Color testColor = Color.Blend(frame.Background, (System.Math.Min(lightLevle, 50) / 55));
+            Color testColor = Color.Blend(frame.Background, (System.Math.Min(lightLevel, 50) / 55));
 
             if (testColor.A > 10)
                 for (float xx = -(pixelSize / 2); xx < (pixelSize / 2); xx += 0.5f)
