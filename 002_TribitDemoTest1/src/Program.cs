@@ -98,30 +98,30 @@ namespace Tribit.DemoTest1
                         case ConsoleKey.Spacebar:
                             // Only Scene3 exposes a recipe that the keys may change; on other
                             // scenes the key does nothing.
-                            if (rootNode is Scene3 cscene3)
+                            if (rootNode is Scene3 scene3)
                             {
                                 Recipe recipe = new Chef().DogIt();
                                 // The channels are copied into the existing recipe object, so the
                                 // cube built from it keeps the same reference and picks up the
                                 // change.
-                                cscene3.MuhRecipe.R = recipe.R;
-                                cscene3.MuhRecipe.G = recipe.G;
-                                cscene3.MuhRecipe.B = recipe.B;
+                                scene3.MuhRecipe.R = recipe.R;
+                                scene3.MuhRecipe.G = recipe.G;
+                                scene3.MuhRecipe.B = recipe.B;
                             }
                             break;
 
                         case ConsoleKey.S:
-                            if (rootNode is Scene3 cscene4)
+                            if (rootNode is Scene3 sceneToSave)
                             {
                                 Directory.CreateDirectory("test/");
                                 // The tick count makes each saved file name unique, and the recipe
                                 // is saved before it is replaced.
-                                File.WriteAllText($"test/{DateTime.Now.Ticks}.rcp", cscene4.MuhRecipe.ToJson());
+                                File.WriteAllText($"test/{DateTime.Now.Ticks}.rcp", sceneToSave.MuhRecipe.ToJson());
 
                                 Recipe recipe = new Chef().DogIt();
-                                cscene4.MuhRecipe.R = recipe.R;
-                                cscene4.MuhRecipe.G = recipe.G;
-                                cscene4.MuhRecipe.B = recipe.B;
+                                sceneToSave.MuhRecipe.R = recipe.R;
+                                sceneToSave.MuhRecipe.G = recipe.G;
+                                sceneToSave.MuhRecipe.B = recipe.B;
                             }
                             break;
 

@@ -93,8 +93,8 @@ namespace Tribit.DemoTest1.Scenes
 
             // This takes the camera target from 0 up to 3000 as the local time rises to 0.4, then
             // holds it there.
-            double fov = -(-1 - (Math.Sin(-Math.Min(1, time + 0.6f) * Math.PI / 2))) * 3000;
-            Camera.SetTarget(0, (float)fov, 0);
+            double targetY = -(-1 - (Math.Sin(-Math.Min(1, time + 0.6f) * Math.PI / 2))) * 3000;
+            Camera.SetTarget(0, (float)targetY, 0);
 
             float rotSp = 1.067f;
             Vector3 cameraPosition = new Vector3((float)Math.Sin(time * 4 * rotSp + 1) * 350, 0, (float)Math.Cos(time * 2 * rotSp + 1) * 350);
@@ -117,15 +117,15 @@ namespace Tribit.DemoTest1.Scenes
 
             // A logarithmic pulse that restarts every 3/7 s, always zero or more, which gives a
             // beat-synced widening of the view.
-            float lover = ((float)Math.Max(0.2, -Math.Log((elapsed.TotalSeconds + 0.05f) % (speed * 1) * 3 + 0.5) * 1) - 0.2f);
+            float pulse = ((float)Math.Max(0.2, -Math.Log((elapsed.TotalSeconds + 0.05f) % (speed * 1) * 3 + 0.5) * 1) - 0.2f);
 
-            Camera.SetFieldOfView(1.5655639f + ((float)lover * (time / 20)));
+            Camera.SetFieldOfView(1.5655639f + (pulse * (time / 20)));
 
-            float endop = 17.5f;
+            float endTime = 17.5f;
 
-            if (time > endop)
+            if (time > endTime)
             {
-                float t = time - endop;
+                float t = time - endTime;
                 // At the end the camera is pulled towards the origin while the background fades
                 // out over about half a second.
                 cameraPosition /= (1.0f + t * 100);
@@ -134,7 +134,7 @@ namespace Tribit.DemoTest1.Scenes
                 Background = ColorMapper.SafeFromArgb(255, 255 - (int)(t * 500), 255 - (int)(t * 500), 255 - (int)(t * 500));
                 Camera.SetFieldOfView(Math.Max(0.01f, 1.5655639f - t * 3));
             }
-            if (time > endop + 0.5f)
+            if (time > endTime + 0.5f)
             {
                 // The scene ends half a unit after the fade starts.
                 Finished = true;

@@ -92,10 +92,10 @@ namespace Tribit.DemoTest1.Scenes
 
 
 
-                // The white fade begins at 14.7 s; before that tty is negative and is handed to
-                // SafeFromArgb as a negative value.
-                float tty = time - 12 - (1 + 2f - (0.3f));
-                Background = ColorMapper.SafeFromArgb(255, (int)Math.Min(255, tty * 1500), (int)Math.Min(255, tty * 1500), (int)Math.Min(255, tty * 1500));
+                // The white fade begins at 14.7 s; before that fadeTime is negative and is handed
+                // to SafeFromArgb as a negative value.
+                float fadeTime = time - 12 - (1 + 2f - (0.3f));
+                Background = ColorMapper.SafeFromArgb(255, (int)Math.Min(255, fadeTime * 1500), (int)Math.Min(255, fadeTime * 1500), (int)Math.Min(255, fadeTime * 1500));
             }
             else if (time < 100)
             {

@@ -61,12 +61,12 @@ namespace Tribit.DemoTest1.Scenes
             Library.Set(LibValue.ElapsedSeconds, time);
 
 
-            string[] qve = { "", "", "", "greetz to", "sparrow squad", "tentvan team", "qorvex", "malto", "","","kvx", "moonhat", "blitz codework", "","", "", "" };
+            string[] greetings = { "", "", "", "greetz to", "sparrow squad", "tentvan team", "qorvex", "malto", "","","kvx", "moonhat", "blitz codework", "","", "", "" };
             // This uses the raw seconds, not the scaled time, so the text keeps in step with the
             // 2.33 s beat.
-            int indexeg = ((int)Math.Floor(elapsed.TotalSeconds / 2.333341121673584d));
+            int lineIndex = ((int)Math.Floor(elapsed.TotalSeconds / 2.333341121673584d));
 
-            snazzyShader.Text = qve[(indexeg % qve.Length + qve.Length) % qve.Length];
+            snazzyShader.Text = greetings[(lineIndex % greetings.Length + greetings.Length) % greetings.Length];
 
             if (elapsed.TotalSeconds > 39.42f)
             {
@@ -75,11 +75,11 @@ namespace Tribit.DemoTest1.Scenes
 
             if (elapsed.TotalSeconds > 24.6f)
             {
-                float t32 = (float)elapsed.TotalSeconds - 24.6f;
+                float pullBackTime = (float)elapsed.TotalSeconds - 24.6f;
                 // The ball is sent back far off screen for the closing pull-back.
                 ball1.Position = new Vector3(10000, 10000, 10000);
 
-                Camera.SetPosition(0, 0, -152.4071f + t32 * 10);
+                Camera.SetPosition(0, 0, -152.4071f + pullBackTime * 10);
             }
 
             // After 23 s the pipe stops rotating and the earlier camera paths are skipped.
@@ -107,8 +107,8 @@ namespace Tribit.DemoTest1.Scenes
             if (elapsed.TotalSeconds > 18.6f)
             {
                 // The ball jumps closer by 350 units every 6 units of time.
-                float shede = 1300 - 350 - (float)Math.Floor(time / 6) * 350;
-                ball1.Position = new Vector3(0, 0, shede);
+                float ballZ = 1300 - 350 - (float)Math.Floor(time / 6) * 350;
+                ball1.Position = new Vector3(0, 0, ballZ);
             }
 
             Camera.SetFieldOfView(1.5655639f + (float)Math.Max(0, Math.Min(1, Math.Tan(Math.Sin(time * 15) + 0.4f) / 30)));

@@ -67,16 +67,16 @@ namespace Tribit.DemoTest1.Scenes
             // model sits infinitely far away.
             map1.Position = new Vector3(0, -100 / (float)Math.Pow(time, 3), 0);
 
-            float dffdg = 1.4294279f;
-            Camera.SetFieldOfView(dffdg + (float)Math.Max(0, Math.Min(1, Math.Tan(Math.Sin(time * 15) + 0.4f) / 30)));
+            float baseFieldOfView = 1.4294279f;
+            Camera.SetFieldOfView(baseFieldOfView + (float)Math.Max(0, Math.Min(1, Math.Tan(Math.Sin(time * 15) + 0.4f) / 30)));
 
             // Each line shows for 2.33 s and the list wraps around; the three empty entries leave
             // a pause before the text starts.
-            string[] gogt = { "", "", "", "RensaTix", "greets you.", "coding:", "cyvalia", "tracking:", "dratelor", "thank", "you", "for watching" };
+            string[] lines = { "", "", "", "RensaTix", "greets you.", "coding:", "cyvalia", "tracking:", "dratelor", "thank", "you", "for watching" };
             // A negative time makes this index negative; the lookup wraps it back into the array.
-            int indexgal = ((int)Math.Floor(time / 2.3333411f));
+            int lineIndex = ((int)Math.Floor(time / 2.3333411f));
 
-            snazzyShader.Text = gogt[(indexgal % gogt.Length + gogt.Length) % gogt.Length];
+            snazzyShader.Text = lines[(lineIndex % lines.Length + lines.Length) % lines.Length];
 
             // The scale only starts to grow after about 3.16 s, where time squared passes 10.
             Camera.SetScale(1 + (float)Math.Max(0, Math.Pow(time, 2) - 10) * 0.05f);
