@@ -30,13 +30,11 @@ namespace Tribit.Drawing
         public Frame(int width, int height, Color c) : this(width, height)
         {
             this.Background = c;
-            // The loop names are swapped but index order matches the arrays, so every cell is
-            // still initialised.
-            for (int y = 0; y < width; y++)
-            for (int x = 0; x < height; x++)
+            for (int x = 0; x < width; x++)
+            for (int y = 0; y < height; y++)
             {
-                colors[y, x] = Color.Transparent;
-                zBuffer[y, x] = float.PositiveInfinity;
+                colors[x, y] = Color.Transparent;
+                zBuffer[x, y] = float.PositiveInfinity;
             }
         }
 
