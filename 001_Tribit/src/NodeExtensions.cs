@@ -13,8 +13,7 @@ namespace Tribit
             yield return node;
             foreach(INode child in node.Children)
             {
-                var x = child.AsFlatList();
-                foreach(INode n in x)
+                foreach(INode n in child.AsFlatList())
                 {
                     yield return n;
                 }

@@ -64,7 +64,7 @@ namespace Tribit.Drawing
             var windowPosition = new SMALL_RECT(0, 0, width, height);
 
             // WriteConsoleOutput takes these data and sends them to the console in the right position.
-            var value = WriteConsoleOutput(
+            WriteConsoleOutput(
                 stdHandle,
                 displayBuffer,
                 bufferSize,
@@ -119,7 +119,7 @@ namespace Tribit.Drawing
         [DllImport("user32.dll")]
         public static extern IntPtr SetWindowPos(IntPtr hWnd, int hWndInsertAfter, int x, int Y, int cx, int cy, int wFlags);
 
-        [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "WriteConsoleOutputW", CharSet = CharSet.Unicode)]
+        [DllImport("kernel32.dll", EntryPoint = "WriteConsoleOutputW", CharSet = CharSet.Unicode)]
         private static extern int WriteConsoleOutput(
         IntPtr hConsole,
         CHAR_INFO[] lpBuffer,

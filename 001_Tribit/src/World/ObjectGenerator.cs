@@ -68,9 +68,9 @@ namespace Tribit.World
                             int b = 0;
                             // Over -radius..radius the ratio lies in -0.5..0.5, so the channel
                             // runs about -127..127 before the +100 offset.
-                            r = (int)(((double)x / (double)radiusTimes2) * 255);
-                            g = (int)(((double)y / (double)radiusTimes2) * 255);
-                            b = (int)(((double)z / (double)radiusTimes2) * 255);
+                            r = (int)(((double)x / radiusTimes2) * 255);
+                            g = (int)(((double)y / radiusTimes2) * 255);
+                            b = (int)(((double)z / radiusTimes2) * 255);
                             r += 100;
                             g += 100;
                             b += 100;
@@ -155,19 +155,19 @@ namespace Tribit.World
         /// Yields pointNum points strictly between the ends, pointNum being the distance truncated
         /// to an integer.
         /// </summary>
-        private static System.Collections.Generic.IEnumerable<Vector3> GetPointLine(System.Numerics.Vector3 from, System.Numerics.Vector3 to)
+        private static IEnumerable<Vector3> GetPointLine(Vector3 from, Vector3 to)
         {
             // The direction is from - to, so stepping from 'from' moves away from 'to', not toward
             // it.
-            System.Numerics.Vector3 point = from - to;
+            Vector3 point = from - to;
             int pointNum = (int)point.Length();
-            var interval_X = (float)point.X / (float)(pointNum + 1);
-            var interval_Y = (float)point.Y / (float)(pointNum + 1);
-            var interval_Z = (float)point.Z / (float)(pointNum + 1);
+            var intervalX = point.X / (pointNum + 1);
+            var intervalY = point.Y / (pointNum + 1);
+            var intervalZ = point.Z / (pointNum + 1);
 
             for (int i = 1; i <= pointNum; i++)
             {
-                yield return new Vector3((float)(from.X + interval_X * i), (float)(from.Y + interval_Y * i), (float)(from.Z + interval_Z * i));
+                yield return new Vector3(from.X + intervalX * i, from.Y + intervalY * i, from.Z + intervalZ * i);
             }
         }
 
@@ -189,7 +189,7 @@ namespace Tribit.World
                         {
                             DynamicVoxel c = new DynamicVoxel(recipe)
                             {
-                                Position = new System.Numerics.Vector3(x, y, z)
+                                Position = new Vector3(x, y, z)
                             };
                             model.AddChild(c);
                         }
@@ -218,7 +218,7 @@ namespace Tribit.World
 
                             DynamicVoxel c = new DynamicVoxel(recipe)
                             {
-                                Position = new System.Numerics.Vector3(x, y, z)
+                                Position = new Vector3(x, y, z)
                             };
                             model.AddChild(c);
                         }

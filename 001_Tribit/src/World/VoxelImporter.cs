@@ -11,7 +11,7 @@ namespace Tribit.World
         /// <summary>
         /// Reads name.vox; when name.rcp exists, its recipe replaces the palette colours.
         /// </summary>
-        public static Tribit.World.Nodes.INode LoadModel(string name)
+        public static INode LoadModel(string name)
         {
             var filename = $"{name}.vox";
             var recipeFile = $"{name}.rcp";
@@ -28,7 +28,7 @@ namespace Tribit.World
                 }
             }
         }
-        public static Tribit.World.Nodes.INode LoadModelRandomRecipe(string name)
+        public static INode LoadModelRandomRecipe(string name)
         {
             var filename = $"{name}.vox";
             // A new random recipe on each call, so colours differ between loads.
@@ -62,21 +62,21 @@ namespace Tribit.World
         /// The format's palette for files without an RGBA chunk, in RGBA chunk order: a 6x6x6
         /// colour cube from white to dark blue, then ramps of red, green, blue and grey.
         /// </summary>
-        private static System.Drawing.Color[] DefaultPalette()
+        private static Color[] DefaultPalette()
         {
             int[] cube = { 0xff, 0xcc, 0x99, 0x66, 0x33, 0x00 };
             int[] ramp = { 0xee, 0xdd, 0xbb, 0xaa, 0x88, 0x77, 0x55, 0x44, 0x22, 0x11 };
-            var palette = new System.Drawing.Color[256];
+            var palette = new Color[256];
             for (int i = 0; i < 215; i++)
             {
-                palette[i] = System.Drawing.Color.FromArgb(cube[i / 36], cube[i / 6 % 6], cube[i % 6]);
+                palette[i] = Color.FromArgb(cube[i / 36], cube[i / 6 % 6], cube[i % 6]);
             }
             for (int i = 0; i < 10; i++)
             {
-                palette[215 + i] = System.Drawing.Color.FromArgb(ramp[i], 0, 0);
-                palette[225 + i] = System.Drawing.Color.FromArgb(0, ramp[i], 0);
-                palette[235 + i] = System.Drawing.Color.FromArgb(0, 0, ramp[i]);
-                palette[245 + i] = System.Drawing.Color.FromArgb(ramp[i], ramp[i], ramp[i]);
+                palette[215 + i] = Color.FromArgb(ramp[i], 0, 0);
+                palette[225 + i] = Color.FromArgb(0, ramp[i], 0);
+                palette[235 + i] = Color.FromArgb(0, 0, ramp[i]);
+                palette[245 + i] = Color.FromArgb(ramp[i], ramp[i], ramp[i]);
             }
             return palette;
         }
@@ -85,11 +85,11 @@ namespace Tribit.World
         /// Parses chunk by chunk until the stream ends. Chunks other than SIZE, XYZI and RGBA are
         /// skipped by their size.
         /// </summary>
-        private static Tribit.World.Nodes.INode FromMagica(BinaryReader stream, Recipe recipe = null)
+        private static INode FromMagica(BinaryReader stream, Recipe recipe = null)
         {
             bool isDynamic = recipe != null;
-            Tribit.World.Nodes.INode baseNode = new Tribit.World.Nodes.Node();
-            System.Drawing.Color[] palette = DefaultPalette();
+            INode baseNode = new Node();
+            Color[] palette = DefaultPalette();
             MagicaVoxelData[] voxels = null;
             string fileMagic = new string(stream.ReadChars(4));
             // Skips the version field after the magic.
@@ -129,14 +129,14 @@ namespace Tribit.World
                     }
                     else if (chunkName == "RGBA")
                     {
-                        palette = new System.Drawing.Color[256];
+                        palette = new Color[256];
                         for (int i = 0; i < 256; i++)
                         {
                             byte r = stream.ReadByte();
                             byte g = stream.ReadByte();
                             byte b = stream.ReadByte();
                             byte a = stream.ReadByte();
-                            palette[i] = System.Drawing.Color.FromArgb(a, r, g, b);
+                            palette[i] = Color.FromArgb(a, r, g, b);
                         }
                     }
                     else

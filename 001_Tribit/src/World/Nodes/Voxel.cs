@@ -7,10 +7,10 @@ namespace Tribit.World.Nodes
 {
     public class Voxel : Node
     {
-        public System.Drawing.Color Color { get; set; }
+        public Color Color { get; set; }
         public Voxel()
         {
-            this.Color = System.Drawing.Color.Purple;
+            this.Color = Color.Purple;
         }
         /// <summary>
         /// Draws a square splat whose size shrinks as depth grows, tinted by nearby lights.
