@@ -46,7 +46,6 @@ namespace Tribit.DemoTest1.Scenes
             // from another scene.
             Library.Set(LibValue.ElapsedSeconds, 0);
 
-            var chef = new Chef();
             var recipe = Chef.Load("636250272065412781");
 
             // Environment

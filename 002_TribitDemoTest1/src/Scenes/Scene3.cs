@@ -43,11 +43,7 @@ namespace Tribit.DemoTest1.Scenes
 
             Library.Set(LibValue.ElapsedSeconds, 0);
 
-            var chef = new Chef();
-            var rcp = Chef.Load("636251797789801872");
-
-
-            this.MuhRecipe = rcp;
+            this.MuhRecipe = Chef.Load("636251797789801872");
 
             // The cube keeps the recipe object it is given, so changes made to MuhRecipe show on
             // it.

@@ -36,7 +36,6 @@ namespace Tribit.DemoTest1.Scenes
 
             Library.Set(LibValue.ElapsedSeconds, 0);
 
-            var chef = new Chef();
 
             pipe1 = ObjectGenerator.DynamicCylinder(40, 17, Chef.Load("636250272065412781"));
             pipe1.Rotation = new Vector3((float)Math.PI / 2, 0, (float)Math.PI / 2);

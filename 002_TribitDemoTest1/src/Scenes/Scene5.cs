@@ -33,7 +33,6 @@ namespace Tribit.DemoTest1.Scenes
 
             Library.Set(LibValue.ElapsedSeconds, 0);
 
-            var chef = new Chef();
             // The three bars are laid out 40 units apart along z, and each carries its own light.
             road1 = ObjectGenerator.DynamicCube(60, 4, 4, Chef.Load("636251795867596969b"));
             road1.AddChild(new Light(1f * 50));
